@@ -1,0 +1,13 @@
+using UnityEngine;
+
+public class TextParticle : MonoBehaviour {
+
+    /// <summary>
+    /// The time value used to work out when this particle removes itself.
+    /// </summary>
+    public TextMesh text;
+
+    //自分が消える算出間隔
+    public float timeStemp;
+
+}
