@@ -283,7 +283,7 @@ public class ViewController : MonoInjector<ViewController>
         ShowInterstitial();
     }
 
-    public void PushInterstitial(InfoEntry[] interstitial)
+    public void PushInterstitial(params InfoEntry[] interstitial)
     {
         PushInterstitial(new Interstitial(interstitial));
     }
@@ -353,9 +353,9 @@ public class ViewController : MonoInjector<ViewController>
                             infoInterstitialEntries[i].relatedText.text += "\n";
                         }
 
-                        // textConfig is a dot-separated list of tokens, such as "NObold.italic".
+                        // textConfig is a dot-separated list of tokens, such as "bold.italic".
                         // Tokens that are not recognised are ignored. Because bold and italic
-                        // combine in either order, "NObold.italic" and "italic.NObold" both give
+                        // combine in either order, "bold.italic" and "italic.bold" both give
                         // BoldAndItalic. textConfig must not be null; the constructors that omit
                         // it leave it as string.Empty.
                         string[] format = pendingInfos[0].infoEntries[i].textConfig.Split('.');
@@ -363,7 +363,7 @@ public class ViewController : MonoInjector<ViewController>
                         {
                             switch (format[x])
                             {
-                                case ("NObold"):
+                                case ("bold"):
                                     if (infoInterstitialEntries[i].relatedText.fontStyle == FontStyle.Italic)
                                     {
                                         infoInterstitialEntries[i].relatedText.fontStyle = FontStyle.BoldAndItalic;
