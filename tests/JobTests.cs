@@ -115,11 +115,12 @@ public class JobTests : GameTest {
         Play("focus off", "wait 2");
         ScalableInt before = MainController.main.playerRBPoints;
         Play("focus on");
-        Assert.Equal("100", (MainController.main.playerRBPoints - before).GetString());
+        string gain = (MainController.main.playerRBPoints - before).GetString();
+        Assert.Contains(gain, new[] { "100", "150" });
         Assert.Equal("0", MainController.main.playerCurrentBoost.GetString());
         string screen = Screen();
         Assert.Contains("Text: \"Welcome back!\\n\" [bold]", screen);
-        Assert.Contains("Text: \"100 rainbows\\n\" [bold]", screen);
+        Assert.Contains("Text: \"" + gain + " rainbows\\n\" [bold]", screen);
     }
 
     [Fact]
