@@ -64,6 +64,7 @@ public static class Scene {
         cloud.fairyFlossRespawnDuration = 20;
         cloud.remainingTimesPercent = new float[] { 0.5f, 0.25f, 0.1f };
         cloud.boostAddLevels = new int[] { 2, 3, 5 };
+        cloud.currentBoostAdd = 1;
 
         main.durationToAutosave = 30;
         main.playerBoostDuration = 20;
@@ -112,7 +113,7 @@ public static class Scene {
         MenuTemplate achievements = Page("Achievements", menu, "Achievements.scrollable");
         MenuTemplate premium = Page("Premium", menu, "Premium");
         MenuTemplate howto = Page("Howto", menu, "Howto");
-        view.mainMenu = Template<MenuTemplate>(menu, string.Empty, Words("MenuTitle", menu));
+        view.mainMenu = Template<MenuTemplate>(menu, "#xml:main-menu", Words("MenuTitle", menu));
         view.mainMenu.subTemplates = new MenuTemplate[] { preferences, levelUp, achievements, premium, howto };
         string[] pageTags = { "main-menu", "autoclicker-menu", "achivements-menu", "premium-menu", "howto-menu" };
         for (int i = 0; i < pageTags.Length; i++) {

@@ -130,6 +130,7 @@ public class SpeechBubbleController : MonoInjector<SpeechBubbleController> {
                                 break;
                                 
                         }
+                        MonoInjector<InputController>.main.offFocusBecauseAdvert = false;
                     });   
                 }
                 MonoInjector<ViewController>.main.AcceptInterstitial();    

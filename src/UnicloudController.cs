@@ -93,10 +93,10 @@ public class UnicloudController : MonoInjector<UnicloudController> {
             currentFairyFlossRespawnTime = fairyFlossRespawnDuration;
         } else {
             //doubled round rest
-            float fullRest = seconds + currentFairyFlossRespawnTime;
+            float fullRest = seconds + fairyFlossRespawnDuration - currentFairyFlossRespawnTime;
             int completeRests = Mathf.FloorToInt(fullRest / fairyFlossRespawnDuration);
             currentFairyFlossCount = Mathf.Clamp(currentFairyFlossCount + completeRests, 0, maxFairyFloss);
-            currentFairyFlossRespawnTime = fullRest - completeRests * fairyFlossRespawnDuration;
+            currentFairyFlossRespawnTime = fairyFlossRespawnDuration - (fullRest - completeRests * fairyFlossRespawnDuration);
         }
     }
 

@@ -96,11 +96,11 @@ namespace UnityEngine.UI
         float current;
         public SliderEvent onValueChanged { get { return changed; } }
 
-        // Fires onValueChanged only when the value changes.
+        // Held between 0 and 1; fires onValueChanged only when the value changes.
         public float value
         {
             get { return current; }
-            set { if (current == value) return; current = value; changed.Invoke(value); }
+            set { value = Mathf.Clamp(value, 0f, 1f); if (current == value) return; current = value; changed.Invoke(value); }
         }
     }
 

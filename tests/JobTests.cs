@@ -142,6 +142,9 @@ public class JobTests : GameTest {
         Assert.Equal("german", TextModel.main.language);
         Assert.Equal(0.8f, MusicController.main.getVolume());
         Assert.Empty(ViewController.main.pendingInfos);
+        CloseAll();
+        Play("drag Unicloud Unicorn 0.1");
+        Assert.Equal("2", MainController.main.playerCurrentBoost.GetString());
     }
 
     [Fact]
@@ -149,7 +152,9 @@ public class JobTests : GameTest {
         StartGame();
         CloseAll();
         MainController.main.AddPoints(ScalableInt.Set(1234u));
-        Play("click MenuButton", "click German", "click MenuLevelUp");
+        Play("click MenuButton", "click German");
+        Assert.Contains("MenuTitle: \"Einstellungen\"", Screen());
+        Play("click MenuLevelUp");
         string screen = Screen();
         Assert.Contains("MenuLevelUp/Text: \"Freunde\"", screen);
         Assert.Contains("MenuTitle: \"Freunde\"", screen);
@@ -158,6 +163,7 @@ public class JobTests : GameTest {
         Play("click MenuPreferences", "click English");
         screen = Screen();
         Assert.Contains("MenuLevelUp/Text: \"Friends\"", screen);
+        Assert.Contains("MenuTitle: \"Settings\"", screen);
         Assert.Contains("ScoreText: \"1,234 rainbows\"", screen);
     }
 
@@ -230,6 +236,7 @@ public class JobTests : GameTest {
         Assert.Contains("Text: \"Thank you for your support!\\n\"", Screen());
         Play("click InterstitialButton(Clone)");
         Assert.Equal("6", MainController.main.playerCurrentBoost.GetString());
+        Assert.False(InputController.main.offFocusBecauseAdvert);
         Assert.DoesNotContain("Speechbubble", Screen());
     }
 

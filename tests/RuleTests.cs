@@ -87,7 +87,7 @@ public class RuleTests : GameTest {
         cloud.currentFairyFlossRespawnTime = 10;
         cloud.GenerateOfflineGrow(25);
         Assert.Equal(1, cloud.currentFairyFlossCount);
-        Assert.Equal(15, cloud.currentFairyFlossRespawnTime);
+        Assert.Equal(5, cloud.currentFairyFlossRespawnTime);
     }
 
     [Fact]
