@@ -102,6 +102,9 @@ public class DataController : MonoInjector<DataController>
                 catch (Exception ex)
                 {
                     Debug.LogError(ex);
+                    file.Close();
+                    Delete(path);
+                    continue;
                 }
                 file.Close();
 
@@ -179,7 +182,7 @@ public class DataController : MonoInjector<DataController>
         MonoInjector<MainController>.main.playerCurrentBoost = saveGame.currentBoost;
         MonoInjector<MainController>.main.playerBoostCurrentLifespan = saveGame.currentBoostLifespan;
 
-        for (int i = 0; i < MonoInjector<UnicatController>.main.autoClickers.Length; i++)
+        for (int i = 0; i < Math.Min(MonoInjector<UnicatController>.main.autoClickers.Length, saveGame.playersAutoClickerLevel.Length); i++)
         {
             MonoInjector<UnicatController>.main.autoClickers[i].SetData(
                 saveGame.playersAutoClickerLevel[i],

@@ -49,6 +49,7 @@ public class DebugController : MonoInjector<DebugController>
 
     void OnApplicationQuit()
     {
+        Application.logMessageReceived -= handleUnityLog;
         logger.Close();
         if (!logImportanceLocked)
         {

@@ -265,9 +265,9 @@ public class DevModeController : MonoInjector<DevModeController>
                     splitName = splitName[splitName.Length - 1].Split('.');
                     goal += splitName[0];
                     goal += "-copy";
-                    if (splitName.Length == 2)
+                    if (splitName.Length >= 2)
                     {
-                        goal += "." + splitName[1];
+                        goal += "." + string.Join(".", splitName, 1, splitName.Length - 1);
                     }
                     try
                     {

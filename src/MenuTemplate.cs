@@ -19,7 +19,7 @@ public class MenuTemplate : MonoBehaviour {
     //中に何かあるならば
     public MenuTemplate[] subTemplates;
 
-    void Awake() {
+    protected virtual void Awake() {
 
         // Looks up its own RectTransform only when none was assigned.
         if (!rectTransform) {

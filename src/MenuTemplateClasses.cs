@@ -11,7 +11,9 @@ public class ButtonTemplate : MenuTemplate {
     /// Falls back to the Button on the same object, and to a Text on the first child, when nothing
     /// was assigned.
     /// </summary>
-    void Awake() {
+    protected override void Awake() {
+
+        base.Awake();
 
         if (!buttonElement) {
 

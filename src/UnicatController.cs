@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 public class UnicatController : MonoInjector<UnicatController> {
@@ -182,9 +183,12 @@ public class UnicatController : MonoInjector<UnicatController> {
         ScalableInt sum = ScalableInt.Set(0u);
         for (int index = 0; index < autoClickers.Length; index++) {
             if (autoClickers[index].getCurrentLevel() > 0) {
-                // The product is computed in int before the cast to uint. Large
-                // level-times-seconds values can overflow.
-                sum += ScalableInt.Set((uint)(autoClickers[index].getCurrentLevel() * autoClickers[index].boostFactor * times));
+                // The product is computed in long and split into base-10000 chunks, so large
+                // level-times-seconds values do not overflow.
+                long earnings = (long)autoClickers[index].getCurrentLevel() * autoClickers[index].boostFactor * times;
+                ScalableInt chunks = ScalableInt.Set(new List<uint> { (uint)(earnings % 10000), (uint)(earnings / 10000 % 10000), (uint)(earnings / 100000000) });
+                chunks.TestToTruncate();
+                sum += chunks;
             }
         }
         return sum;

@@ -217,6 +217,9 @@ public class JobTests : GameTest {
         Play("click InterstitialButton(Clone)");
         Assert.DoesNotContain("Interstitial", Screen());
         Assert.True(ViewController.main.mainMenuCanvasGroup.interactable);
+        ButtonTemplate prefab = ViewController.main.interstitialButtonPrefab.GetComponent<ButtonTemplate>();
+        prefab.rectTransform = null;
+        Assert.NotNull(UnityEngine.Object.Instantiate(prefab).rectTransform);
     }
 
     [Fact]

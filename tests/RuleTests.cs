@@ -28,13 +28,13 @@ public class RuleTests : GameTest {
     [Fact]
     public void AnOldFormatSaveInDataUniLoadsAsDataOneUni() {
         RepositoryController.SaveGame save = new RepositoryController.SaveGame {
-            version = "0.31", dateTime = DateTime.Now, musicVolume = 0.3f,
-            playerRBPoints = Of(700u), totalPoints = Of(900u), fairyFlossCount = 1, fairyFlossRespawnTime = 5,
+            version = "0.31", dateTime = DateTime.Now.AddSeconds(-9.6), musicVolume = 0.3f,
+            playerRBPoints = Of(700u), totalPoints = Of(900u), fairyFlossCount = 1, fairyFlossRespawnTime = 15,
             currentBoost = Of(0u), currentBoostLifespan = 0,
-            playersAutoClickerLevel = new int[] { 2, 0, 0, 0, 0, 0 },
-            playersAutoClickerCosts = Enumerable.Repeat(Of(600u), 6).ToArray(),
-            playersAutoClickerPriceIncrease = Enumerable.Repeat(Of(60u), 6).ToArray(),
-            playersAutoClickerPriceIncreaseMultiply = Enumerable.Repeat(1.3m, 6).ToArray()
+            playersAutoClickerLevel = new int[] { 2, 0, 0, 0, 0 },
+            playersAutoClickerCosts = Enumerable.Repeat(Of(600u), 5).ToArray(),
+            playersAutoClickerPriceIncrease = Enumerable.Repeat(Of(60u), 5).ToArray(),
+            playersAutoClickerPriceIncreaseMultiply = Enumerable.Repeat(1.3m, 5).ToArray()
         };
         using (FileStream file = File.Create(Path.Combine(folder, "data.uni"))) {
             new BinaryFormatter().Serialize(file, save);
@@ -43,10 +43,11 @@ public class RuleTests : GameTest {
         StartGame();
         Assert.False(File.Exists(Path.Combine(folder, "data.uni")));
         Assert.True(File.Exists(Path.Combine(folder, "data1.uni")));
-        Assert.Equal("900", MainController.main.totalCollectedPoints.GetString());
+        Assert.Equal("920", MainController.main.totalCollectedPoints.GetString());
         Assert.Equal(2, UnicatController.main.autoClickers[0].getCurrentLevel());
         Assert.Equal("600", UnicatController.main.autoClickers[0].getPrice().GetString());
         Assert.Equal(1, UnicloudController.main.currentFairyFlossCount);
+        Assert.Equal("720", Points());
         Assert.Equal(0.3f, MusicController.main.getVolume());
         Assert.False(MainController.main.IsFirstSession());
     }
@@ -72,6 +73,10 @@ public class RuleTests : GameTest {
         UnicatController.main.GenerateOfflineEarnings(DateTime.Now.AddSeconds(-10), false);
         Assert.Equal("240", Points());
         Assert.Empty(ViewController.main.pendingInfos);
+
+        UnicatController.main.autoClickers[5].SetData(300, Of(5000u), Of(500u), 1.3m);
+        UnicatController.main.GenerateOfflineEarnings(DateTime.Now.AddDays(-5));
+        Assert.Equal("64,791,863,880 rainbows", ViewController.main.pendingInfos[1].infoEntries[3].infoText);
     }
 
     [Fact]
