@@ -18,16 +18,14 @@ public class ScalableInt
 
 	public static ScalableInt Set(List<uint> newValue)
 	{
-		ScalableInt scalableInt = new ScalableInt(new List<uint>(newValue));
-		scalableInt.correctDidgits();
-		return scalableInt;
+		ScalableInt result = new ScalableInt(newValue);
+		result.correctDidgits();
+		return result;
 	}
 
 	public static ScalableInt Set(uint newValue)
 	{
-		List<uint> list = new List<uint>();
-		list.Add(newValue);
-		return Set(list);
+		return Set(new List<uint> { newValue });
 	}
 
 	public List<uint> getValue()
@@ -69,40 +67,40 @@ public class ScalableInt
 		string text = string.Empty;
 		for (int i = 0; i < value.Count; i++)
 		{
-			string text2 = value[i].ToString();
-			while (text2.Length < 4)
+			string chunkText = value[i].ToString();
+			while (chunkText.Length < 4)
 			{
-				text2 = "0" + text2;
+				chunkText = "0" + chunkText;
 			}
 			// Chunks are prepended because index 0 holds the lowest digits.
-			text = text2 + text;
+			text = chunkText + text;
 		}
-		while (text.Length > 1 && text[0] == "0"[0])
+		while (text.Length > 1 && text[0] == '0')
 		{
 			text = text.Remove(0, 1);
 		}
 		// Starts three digits from the right and steps by four, since each insert lengthens the
 		// text by one. For example, 1234567 becomes 1,234,567.
-		for (int num = 3; num < text.Length; num += 4)
+		for (int position = 3; position < text.Length; position += 4)
 		{
-			text = text.Insert(text.Length - num, MonoInjector<TextModel>.main.didgitOperator);
+			text = text.Insert(text.Length - position, MonoInjector<TextModel>.main.didgitOperator);
 		}
 		if (outputDidgitCount > 0)
 		{
 			// This split and the trailing trim below assume the separator is a single character.
-			string[] array = text.Split(MonoInjector<TextModel>.main.didgitOperator[0]);
-			if (outputDidgitCount > array.Length)
+			string[] groups = text.Split(MonoInjector<TextModel>.main.didgitOperator[0]);
+			if (outputDidgitCount > groups.Length)
 			{
-				outputDidgitCount = array.Length;
+				outputDidgitCount = groups.Length;
 			}
 			text = string.Empty;
 			for (int j = 0; j < outputDidgitCount; j++)
 			{
-				text = text + array[j] + MonoInjector<TextModel>.main.didgitOperator;
+				text = text + groups[j] + MonoInjector<TextModel>.main.didgitOperator;
 			}
 			text = text.Substring(0, text.Length - 1);
 			// The suffix is chosen from how many digit groups were dropped.
-			text += MonoInjector<TextModel>.main.GenerateDidgitStepSuffix(array.Length - outputDidgitCount);
+			text += MonoInjector<TextModel>.main.GenerateDidgitStepSuffix(groups.Length - outputDidgitCount);
 		}
 		// This is reached only when the value has no chunks.
 		if (text == string.Empty)
@@ -114,18 +112,18 @@ public class ScalableInt
 
 	public ScalableInt Add(ScalableInt other)
 	{
-		ScalableInt scalableInt = new ScalableInt(getValue());
-		if (other.getCount() > scalableInt.getCount())
+		ScalableInt result = new ScalableInt(getValue());
+		if (other.getCount() > result.getCount())
 		{
-			scalableInt.IncreaseDidgit(other.getCount() - scalableInt.getCount());
+			result.IncreaseDidgit(other.getCount() - result.getCount());
 		}
 		// Chunk sums reach at most 19998, so they fit in a uint until the carries are fixed below.
-		for (int i = 0; i < scalableInt.getCount() && i < other.getCount(); i++)
+		for (int i = 0; i < result.getCount() && i < other.getCount(); i++)
 		{
-			scalableInt.setValueAt(i, scalableInt.getValueAt(i) + other.getValueAt(i));
+			result.setValueAt(i, result.getValueAt(i) + other.getValueAt(i));
 		}
-		scalableInt.correctDidgits();
-		return scalableInt;
+		result.correctDidgits();
+		return result;
 	}
 
 	private void SubtractAt(int index, uint theValue)
@@ -147,43 +145,43 @@ public class ScalableInt
 		{
 			return Set(0u);
 		}
-		ScalableInt scalableInt = new ScalableInt(getValue());
+		ScalableInt result = new ScalableInt(getValue());
 		for (int i = 0; i < other.getCount(); i++)
 		{
-			scalableInt.SubtractAt(i, other.getValueAt(i));
+			result.SubtractAt(i, other.getValueAt(i));
 		}
 		// Drops the high zero chunks left by borrowing, because Compare ranks by chunk count
 		// first.
-		scalableInt.TestToTruncate();
-		return scalableInt;
+		result.TestToTruncate();
+		return result;
 	}
 
 	public ScalableInt Multiply(decimal factor)
 	{
-		ScalableInt scalableInt = Set(0u);
-		scalableInt.IncreaseDidgit(getCount() - 1);
+		ScalableInt result = Set(0u);
+		result.IncreaseDidgit(getCount() - 1);
 		// Works from the highest chunk down. Each fractional part is scaled by 10000 into the next
 		// lower chunk, and the lowest step rounds. For example, chunk[1]=1 with factor 1.5 adds 1
 		// to chunk[1] and 5000 to chunk[0].
-		for (int num = getCount() - 1; num >= 0; num--)
+		for (int index = getCount() - 1; index >= 0; index--)
 		{
-			decimal d = (decimal)getValueAt(num) * factor;
-			uint num2 = (uint)d;
-			scalableInt.setValueAt(num, num2 + scalableInt.getValueAt(num));
-			for (int num3 = num; num3 >= 1; num3--)
+			decimal product = getValueAt(index) * factor;
+			uint whole = (uint)product;
+			result.setValueAt(index, whole + result.getValueAt(index));
+			for (int lower = index; lower >= 1; lower--)
 			{
-				d = (d - (decimal)num2) * new decimal(10000);
-				num2 = (uint)d;
-				if (num3 == 1)
+				product = (product - whole) * 10000m;
+				whole = (uint)product;
+				if (lower == 1)
 				{
-					num2 = (uint)Mathf.RoundToInt((float)d);
+					whole = (uint)Mathf.RoundToInt((float)product);
 				}
-				scalableInt.setValueAt(num3 - 1, num2 + scalableInt.getValueAt(num3 - 1));
+				result.setValueAt(lower - 1, whole + result.getValueAt(lower - 1));
 			}
 		}
-		scalableInt.correctDidgits();
-		scalableInt.TestToTruncate();
-		return scalableInt;
+		result.correctDidgits();
+		result.TestToTruncate();
+		return result;
 	}
 
 	public void correctDidgits()
@@ -198,9 +196,9 @@ public class ScalableInt
 				{
 					valueConcat(0u);
 				}
-				uint num = getValueAt(i) / 10000;
-				setValueAt(i + 1, getValueAt(i + 1) + num);
-				setValueAt(i, getValueAt(i) - num * 10000);
+				uint carry = getValueAt(i) / 10000;
+				setValueAt(i + 1, getValueAt(i + 1) + carry);
+				setValueAt(i, getValueAt(i) - carry * 10000);
 			}
 		}
 	}
@@ -212,34 +210,22 @@ public class ScalableInt
 
 	public static ScalableInt operator +(ScalableInt first, uint second)
 	{
-		ScalableInt scalableInt = first;
-		List<uint> list = new List<uint>();
-		list.Add(second);
-		return scalableInt.Add(new ScalableInt(list));
+		return first.Add(new ScalableInt(new List<uint> { second }));
 	}
 
 	public static ScalableInt operator +(uint first, ScalableInt second)
 	{
-		ScalableInt scalableInt = second;
-		List<uint> list = new List<uint>();
-		list.Add(first);
-		return scalableInt.Add(new ScalableInt(list));
+		return second.Add(new ScalableInt(new List<uint> { first }));
 	}
 
 	public static ScalableInt operator +(ScalableInt first, int second)
 	{
-		ScalableInt scalableInt = first;
-		List<uint> list = new List<uint>();
-		list.Add((uint)second);
-		return scalableInt.Add(new ScalableInt(list));
+		return first.Add(new ScalableInt(new List<uint> { (uint)second }));
 	}
 
 	public static ScalableInt operator +(int first, ScalableInt second)
 	{
-		ScalableInt scalableInt = second;
-		List<uint> list = new List<uint>();
-		list.Add((uint)first);
-		return scalableInt.Add(new ScalableInt(list));
+		return second.Add(new ScalableInt(new List<uint> { (uint)first }));
 	}
 
 	public static ScalableInt operator -(ScalableInt first, ScalableInt second)
@@ -280,16 +266,16 @@ public class ScalableInt
 			equals = false;
 			return;
 		}
-		for (int num = first.value.Count - 1; num >= 0; num--)
+		for (int i = first.value.Count - 1; i >= 0; i--)
 		{
-			if (first.value[num] > second.value[num])
+			if (first.value[i] > second.value[i])
 			{
 				greater = true;
 				smaller = false;
 				equals = false;
 				return;
 			}
-			if (first.value[num] < second.value[num])
+			if (first.value[i] < second.value[i])
 			{
 				greater = false;
 				smaller = true;
@@ -304,13 +290,13 @@ public class ScalableInt
 
 	public static bool operator >(ScalableInt first, ScalableInt second)
 	{
-		Compare(first, second, out var greater, out var _, out var _);
+		Compare(first, second, out var greater, out _, out _);
 		return greater;
 	}
 
 	public static bool operator ==(ScalableInt first, ScalableInt second)
 	{
-		Compare(first, second, out var _, out var _, out var equals);
+		Compare(first, second, out _, out _, out var equals);
 		return equals;
 	}
 
@@ -321,7 +307,7 @@ public class ScalableInt
 
 	public static bool operator <(ScalableInt first, ScalableInt second)
 	{
-		Compare(first, second, out var _, out var smaller, out var _);
+		Compare(first, second, out _, out var smaller, out _);
 		return smaller;
 	}
 
