@@ -167,7 +167,7 @@ public class DevModeController : MonoInjector<DevModeController>
     }
     void DevGUI()
     {
-        GUI.matrix = GUI.matrix = Matrix4x4.TRS(Vector3.zero, Quaternion.AngleAxis(0, Vector3.up), new Vector3((float)Screen.width / 300, (float)Screen.width / 300, 1f));
+        GUI.matrix = Matrix4x4.TRS(Vector3.zero, Quaternion.AngleAxis(0, Vector3.up), new Vector3((float)Screen.width / 300, (float)Screen.width / 300, 1f));
         if (devMode != DevMode.ReadFile && MonoInjector<ViewController>.main.pendingInfos.Count < 1)
         {
             inGUI = emptyAction;

@@ -27,7 +27,7 @@ public abstract class MonoInjector<T> : MonoBehaviour where T : MonoInjector<T> 
     protected static void RegisterInjection(T injection) {
         // A later instance is logged and ignored. main keeps the first one.
         if (main != null) {
-            Debug.Log(injection.name.ToString() + " is not the first registering for injection!");
+            Debug.Log(injection.name + " is not the first registering for injection!");
         } else {
             RegisterInjection(false, injection);
         }

@@ -63,10 +63,9 @@ public class SpeechBubbleController : MonoInjector<SpeechBubbleController> {
                 MonoInjector<MainController>.main.playerBoostCurrentLifespan = MonoInjector<MainController>.main.playerBoostDuration;
             }
         } else {
-            // A slow reaction gives back half of the saved boost. The decimal is 5 with scale 1,
-            // which is 0.5.
-            if (savedBoost * new decimal(5, 0, 0, false, 1) >= MonoInjector<MainController>.main.playerCurrentBoost) {
-                MonoInjector<MainController>.main.playerCurrentBoost = savedBoost * new decimal(5, 0, 0, false, 1);//50%
+            // A slow reaction gives back half of the saved boost.
+            if (savedBoost * 0.5m >= MonoInjector<MainController>.main.playerCurrentBoost) {
+                MonoInjector<MainController>.main.playerCurrentBoost = savedBoost * 0.5m;//50%
                 MonoInjector<MainController>.main.playerBoostCurrentLifespan = MonoInjector<MainController>.main.playerBoostDuration;
 
             }
@@ -82,7 +81,7 @@ public class SpeechBubbleController : MonoInjector<SpeechBubbleController> {
         // disappear limit. Otherwise it eases toward the target.
         if (savedBoost == ScalableInt.Set(0u) || currentTime <= -disappearTimeLimit) {
             transform.parent.position = Vector3.MoveTowards(transform.parent.position, moveHome.position, Time.deltaTime);
-            if (((transform.parent.position - moveHome.position)).magnitude < (0.01f)) {
+            if ((transform.parent.position - moveHome.position).magnitude < 0.01f) {
                 gameObject.SetActive(false);
                 anim.Stop();
             }

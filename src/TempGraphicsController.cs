@@ -52,7 +52,7 @@ public class TempGraphicsController : MonoInjector<TempGraphicsController> {
         scorePosition = Camera.main.ScreenToWorldPoint (new Vector3 (Screen.width * 0.5f, Screen.height * 0.87f, 0));
         if (rainbowParticlePrefab != null) {
             for (int a = 0; a < rainbowParticleCount; a ++) {
-                GameObject newParticle = Instantiate (rainbowParticlePrefab, new Vector3 (0,0,-20), Quaternion.Euler(Vector3.zero)) as GameObject;
+                GameObject newParticle = Instantiate (rainbowParticlePrefab, new Vector3 (0,0,-20), Quaternion.Euler(Vector3.zero));
                 newParticle.SetActive (false);
                 freeRainbowParticles.Add (newParticle.GetComponent<TextParticle> ());
             }

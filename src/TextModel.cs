@@ -257,7 +257,7 @@ public class TextModel : MonoInjector<TextModel> {
         mainMenu = lsv.GetSingleText("main-menu");
         autoclickerMenu = lsv.GetSingleText("autoclicker-menu");
         achievementsMenu = lsv.GetSingleText("achivements-menu");
-        premiumMenu = lsv.GetSingleText("premium-menu"); ;
+        premiumMenu = lsv.GetSingleText("premium-menu");
         howToMenu = lsv.GetSingleText("howto-menu");
 
         levelWord = lsv.GetSingleText("level-word");

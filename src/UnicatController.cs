@@ -12,17 +12,17 @@ public class UnicatController : MonoInjector<UnicatController> {
     /// floss, floss level by 5, or offline storage by 15 minutes.
     /// </summary>
     public readonly AutoClicker[] autoClickers = new AutoClicker[] { 
-        new AutoClicker(0, 1, ScalableInt.Set(500u), ScalableInt.Set(50u), new decimal(13, 0, 0, false, 1), delegate (int lvl) { }),
-        new AutoClicker(1, 5, ScalableInt.Set(1000u), ScalableInt.Set(100u), new decimal(13, 0, 0, false, 1), delegate (int lvl) { }),
-        new AutoClicker(2, 10, ScalableInt.Set(1500u), ScalableInt.Set(150u), new decimal(13, 0, 0, false, 1), delegate (int lvl) {
+        new AutoClicker(0, 1, ScalableInt.Set(500u), ScalableInt.Set(50u), 1.3m, delegate (int lvl) { }),
+        new AutoClicker(1, 5, ScalableInt.Set(1000u), ScalableInt.Set(100u), 1.3m, delegate (int lvl) { }),
+        new AutoClicker(2, 10, ScalableInt.Set(1500u), ScalableInt.Set(150u), 1.3m, delegate (int lvl) {
             MonoInjector<UnicloudController>.main.maxFairyFloss += lvl;
         }),
-        new AutoClicker(3, 50, ScalableInt.Set(2000u), ScalableInt.Set(200u), new decimal(13, 0, 0, false, 1), delegate (int lvl) {
+        new AutoClicker(3, 50, ScalableInt.Set(2000u), ScalableInt.Set(200u), 1.3m, delegate (int lvl) {
         }),
-        new AutoClicker(4, 100, ScalableInt.Set(3000u), ScalableInt.Set(300u), new decimal(13, 0, 0, false, 1), delegate (int lvl) {
+        new AutoClicker(4, 100, ScalableInt.Set(3000u), ScalableInt.Set(300u), 1.3m, delegate (int lvl) {
             MonoInjector<MainController>.main.playerFairyFlossLvl += lvl * 5;
         }),
-        new AutoClicker(5, 500, ScalableInt.Set(5000u), ScalableInt.Set(500u), new decimal(13, 0, 0, false, 1), delegate (int lvl) {
+        new AutoClicker(5, 500, ScalableInt.Set(5000u), ScalableInt.Set(500u), 1.3m, delegate (int lvl) {
             MonoInjector<MainController>.main.playerOfflineTimeStorage += 15 * 60 * lvl;
         })
     };

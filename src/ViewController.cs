@@ -559,7 +559,7 @@ public class ViewController : MonoInjector<ViewController>
         infoInterstitialEntries = new ListEntryTemplate[length];
         for (int i = 0; i < length; i++)
         {
-            GameObject temp = (GameObject)Instantiate(interstitialEntryPrefab);
+            GameObject temp = Instantiate(interstitialEntryPrefab);
             ListEntryTemplate tempEntry = temp.GetComponent<ListEntryTemplate>();
             // worldPositionStays = false keeps the prefab's local layout under the new parent.
             tempEntry.rectTransform.SetParent(infoInterstitial.subTemplates[0].rectTransform, false);
@@ -571,7 +571,7 @@ public class ViewController : MonoInjector<ViewController>
         infoInterstitialButtons = new ButtonTemplate[buttonNumber];
         for (int i = 0; i < buttonNumber; i++)
         {
-            GameObject temp = (GameObject)Instantiate(interstitialButtonPrefab);
+            GameObject temp = Instantiate(interstitialButtonPrefab);
             ButtonTemplate tempEntry = temp.GetComponent<ButtonTemplate>();
             tempEntry.rectTransform.SetParent(infoInterstitial.subTemplates[1].rectTransform, false);
 
