@@ -49,7 +49,7 @@ public class AdvertController : MonoInjector<AdvertController>
     {
         ShowAdvert(false, delegate (ShowResult result)
         {
-            DefauktAfterAdvert(result);
+            DefaultAfterAdvert(result);
         });
     }
 
@@ -71,7 +71,7 @@ public class AdvertController : MonoInjector<AdvertController>
         }
     }
 
-    void DefauktAfterAdvert(ShowResult result)
+    void DefaultAfterAdvert(ShowResult result)
     {
         switch (result)
         {

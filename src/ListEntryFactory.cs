@@ -36,7 +36,7 @@ public class ListEntryFactory : MonoInjector<ListEntryFactory> {
     void Start() {
         // Three arrays must line up index for index: autoclickers, their sprites and their names.
         // If any length differs, no level-up entry is built and no refresh delegates are set.
-        if (MonoInjector<UnicatController>.main.autoClickers.Length != autoclickerImages.Length || autoclickerImages.Length != (MonoInjector<TextModel>.main.autoclickerNames.Length)) {
+        if (MonoInjector<UnicatController>.main.autoClickers.Length != autoclickerImages.Length || autoclickerImages.Length != MonoInjector<TextModel>.main.autoclickerNames.Length) {
             Debug.LogError("LevelUp items invalid set up!");
         } else {
             // images is passed by ref only to drive the entry count. Each entry's callback wires
@@ -166,7 +166,7 @@ public class ListEntryFactory : MonoInjector<ListEntryFactory> {
 
         // The list is resized to entry height times entry count, plus the header. Example: 6
         // entries of 100 under a 50 header give 650.
-        listObject.rectTransform.sizeDelta = new Vector2(listObject.rectTransform.sizeDelta.x, prefab.GetComponent<ListEntryTemplate>().rectTransform.sizeDelta.y * (float)images.Length + subTemplatesHeight);
+        listObject.rectTransform.sizeDelta = new Vector2(listObject.rectTransform.sizeDelta.x, prefab.GetComponent<ListEntryTemplate>().rectTransform.sizeDelta.y * images.Length + subTemplatesHeight);
         for (int currentIndex = 0; currentIndex < images.Length; currentIndex++) {
             GameObject tempLevelUp = Instantiate(prefab);
             ListEntryTemplate currentEntryScript = tempLevelUp.GetComponent<ListEntryTemplate>();
@@ -174,12 +174,9 @@ public class ListEntryFactory : MonoInjector<ListEntryFactory> {
 
             // Each entry is stacked downward by one entry height per index, starting under the
             // header.
-            currentEntryScript.rectTransform.anchoredPosition = new Vector2(0f, (float)(-1 * currentIndex) * currentEntryScript.rectTransform.sizeDelta.y - subTemplatesHeight);
+            currentEntryScript.rectTransform.anchoredPosition = new Vector2(0f, -1 * currentIndex * currentEntryScript.rectTransform.sizeDelta.y - subTemplatesHeight);
 
-            // A fresh copy of the index is taken for each entry so the delegates built in
-            // forEveryEntry capture their own value.
-            int delagateCapsulateIndex = currentIndex;
-            forEveryEntry(delagateCapsulateIndex, currentEntryScript);
+            forEveryEntry(currentIndex, currentEntryScript);
         }
     }
 }

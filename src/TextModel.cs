@@ -103,7 +103,7 @@ public class TextModel : MonoInjector<TextModel> {
     public string GenerateLevelUpLimitText(string nameOfRequired, string requiredLvl) {
 
         // The template takes the required name as {0} and the required level as {1}.
-        return (string.Format(toGenerateLvlRequire, nameOfRequired, requiredLvl));
+        return string.Format(toGenerateLvlRequire, nameOfRequired, requiredLvl);
 
     }
 
@@ -117,9 +117,7 @@ public class TextModel : MonoInjector<TextModel> {
 
         // Names and specials are paired by index, so both lists must keep the same order and
         // length.
-        string returnText = string.Format(autoclickerSpecials[index], autoclickerNames[index]);
-
-        return returnText;
+        return string.Format(autoclickerSpecials[index], autoclickerNames[index]);
 
     }
 
@@ -149,26 +147,26 @@ public class TextModel : MonoInjector<TextModel> {
             // suffixes, step 6 becomes 0.
             hiddenSteps -= (didgitSuffix.Length + 1);
 
-            List<int> aaa = new List<int>();
+            List<int> letterCodes = new List<int>();
 
             // Runs at least once so that zero still yields one letter.
-            while (hiddenSteps > 0 || aaa.Count == 0) {
+            while (hiddenSteps > 0 || letterCodes.Count == 0) {
 
-                int romaveNum = Mathf.FloorToInt(hiddenSteps / 26f);
+                int quotient = Mathf.FloorToInt(hiddenSteps / 26f);
 
                 // Each base-26 digit is mapped from 0..25 to the character codes of a..z.
-                aaa.Add(hiddenSteps - romaveNum * (26) + 97);
+                letterCodes.Add(hiddenSteps - quotient * 26 + 97);
 
-                hiddenSteps = romaveNum;
+                hiddenSteps = quotient;
 
             }     
             
             // Digits were collected lowest first, so the loop below reads them backwards.
             string returnText = string.Empty;
 
-            for(int i = aaa.Count - 1; i >= 0; i--) {
+            for(int i = letterCodes.Count - 1; i >= 0; i--) {
 
-                returnText += (char)aaa[i];
+                returnText += (char)letterCodes[i];
 
             }
 

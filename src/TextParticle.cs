@@ -2,12 +2,12 @@ using UnityEngine;
 
 public class TextParticle : MonoBehaviour {
 
-    /// <summary>
-    /// The time value used to work out when this particle removes itself.
-    /// </summary>
     public TextMesh text;
 
     //自分が消える算出間隔
+    /// <summary>
+    /// The time value used to work out when this particle removes itself.
+    /// </summary>
     public float timeStemp;
 
 }

@@ -2,10 +2,10 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
+/// <summary>
+/// Manages Coin rain and all the autoclickers
+/// </summary>
 public class UnicatController : MonoInjector<UnicatController> {
-    /// <summary>
-    /// Manages Coin rain and all the autoclickers
-    /// </summary>
     public Achievement[] achievements;
     /// <summary>
     /// Each autoclicker's special ability runs with 1 on every upgrade. Per level it raises max

@@ -1,10 +1,10 @@
 using UnityEngine;
 
+/// <summary>
+/// Representing the Cloud above Unicat handling fairyfloss inventory
+/// </summary>
 public class UnicloudController : MonoInjector<UnicloudController> {
 
-	/// <summary>
-	/// Representing the Cloud above Unicat handling fairyfloss inventory
-	/// </summary>
 	public int currentFairyFlossCount;
 	public int maxFairyFloss;
 	public float currentFairyFlossRespawnTime;//the timer

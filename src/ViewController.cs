@@ -546,8 +546,7 @@ public class ViewController : MonoInjector<ViewController>
     /// </summary>
     private void SetInfoInterstitialLength(int length)
     {
-        GameObject helperPrefab = interstitialEntryPrefab;
-        ListEntryTemplate entryTemplate = helperPrefab.GetComponent<ListEntryTemplate>();
+        ListEntryTemplate entryTemplate = interstitialEntryPrefab.GetComponent<ListEntryTemplate>();
         infoEntryTextPosX = entryTemplate.relatedText.rectTransform.anchoredPosition.x;
         infoEntryTextSizeX = entryTemplate.relatedText.rectTransform.sizeDelta.x;
         infoEntryImageSize = entryTemplate.image.rectTransform.sizeDelta.y;
